@@ -89,7 +89,7 @@ namespace Fenralor.Utils.Flow {
                     if(type == null) {
                         // An empty or unresolvable type string is treated as a configuration error
                         // and ends the enumeration with an exception.
-                        throw new System.ArgumentNullException("Could not find type for type string: " + runnableServiceID + ", for flow state: ");
+                        throw new System.ArgumentNullException("Could not find type for type string: " + runnableServiceID + ", for flow state: " + Name);
                     }
 
                     // A registered service that is not an IRunnableService comes out as null here.
@@ -298,9 +298,7 @@ namespace Fenralor.Utils.Flow {
 
         public IEnumerator GetIntroRoutine(ITransitionHandle handle, FlowState previousState) {
             CurrentTransition = handle;
-            // The Ended handler runs whenever this handle ends, even if a later transition has
-            // replaced CurrentTransition by then, and it still sets it to null.
-            handle.Ended += () => CurrentTransition = null;
+            handle.Ended += () => { if (CurrentTransition == handle) CurrentTransition = null; };
 
             var transitions = new List<ITransitionHandle>();
             foreach (var t in transitionables) {
@@ -323,7 +321,7 @@ namespace Fenralor.Utils.Flow {
 
         public IEnumerator GetOutroRoutine(ITransitionHandle handle, FlowState nextState) {
             CurrentTransition = handle;
-            handle.Ended += () => CurrentTransition = null;
+            handle.Ended += () => { if (CurrentTransition == handle) CurrentTransition = null; };
 
             var transitions = new List<ITransitionHandle>();
             foreach (var t in transitionables) {

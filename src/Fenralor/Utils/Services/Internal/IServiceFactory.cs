@@ -1,0 +1,7 @@
+namespace Fenralor.Utils.Services.Internal {
+    /// <summary>
+    /// The non-generic base of <see cref="IServiceFactory{ServiceType}"/>.
+    /// </summary>
+    public interface IServiceFactory {
+    }
+}
