@@ -102,6 +102,8 @@ namespace Fenralor.Tests {
             Assert.True(!bottom.IsInteractive && top.IsInteractive);
 
             stack.SwitchState(next);
+            World.FramesWhile(() => !World.Calls.Contains("active Next"));
+            Assert.DoesNotContain("inactive Top", World.Calls);
             stack.SwitchState(stop);
             World.FramesWhile(() => stack.IsTransitioning || stop.IsInteractive);
             Assert.True(bottom.IsInteractive && !next.IsInteractive);
