@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using Fenralor.Utils;
@@ -120,14 +121,14 @@ public static class Program
 /// </summary>
 public class Widget : MonoBehaviour, IInteractive, ICommunicant
 {
-    public static readonly System.Collections.Generic.Dictionary<string, Widget> Instances = new System.Collections.Generic.Dictionary<string, Widget>();
+    public static readonly Dictionary<string, Widget> Instances = new Dictionary<string, Widget>();
 
     public bool IsInteractive { get; private set; }
 
     public void RegisterCommunicationChannel(IEventDispatcher communicationChannel)
     {
         Instances[gameObject.name] = this;
-        Program.Print(gameObject.name + ": channel " + communicationChannel.Name + ", camera depth " + gameObject.GetComponent<Camera>().depth);
+        Program.Print(gameObject.name + ": channel " + communicationChannel.Name);
     }
 
     public void EnableInteraction()

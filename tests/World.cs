@@ -82,8 +82,6 @@ namespace Fenralor.Tests {
             Channel = channel;
             Instances.Add(this);
         }
-
-        public AnimationState Intro { get { return gameObject.GetComponent<Animation>()["intro"]; } }
     }
 
     public class RecordingAction : FlowAction {
