@@ -76,7 +76,7 @@ namespace Fenralor.Utils.Flow {
             var layer = Top;
             var previous = layer.State;
             previous.DisableInteraction();
-            var outro = previous is FlowState ? ((FlowState)previous).ExecuteOutro(coroutineService, next as FlowState) : null;
+            var outro = Outro(previous, next);
             while (outro != null && !outro.IsSwitchAllowed) {
                 yield return null;
             }
@@ -91,9 +91,7 @@ namespace Fenralor.Utils.Flow {
         private IEnumerator PopRoutine() {
             var layer = Top;
             layer.State.DisableInteraction();
-            if (layer.State is FlowState) {
-                yield return WaitForEnd(((FlowState)layer.State).ExecuteOutro(coroutineService, null));
-            }
+            yield return WaitForEnd(Outro(layer.State, null));
             layer.State.Deactivate();
             layer.Channel.Dispose();
             layers.Remove(layer);
@@ -111,6 +109,13 @@ namespace Fenralor.Utils.Flow {
             state.RegisterFlowLayerStack(this);
             state.Activate();
             return state is FlowState ? ((FlowState)state).ExecuteIntro(coroutineService, previous as FlowState) : null;
+        }
+
+        /// <summary>
+        /// Starts the outro of a flow state towards the next state; other states have none.
+        /// </summary>
+        private ITransitionHandle Outro(FlowInteractiveState state, FlowInteractiveState next) {
+            return state is FlowState ? ((FlowState)state).ExecuteOutro(coroutineService, next as FlowState) : null;
         }
 
         private static IEnumerator WaitForEnd(ITransitionHandle handle) {
