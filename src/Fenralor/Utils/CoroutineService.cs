@@ -14,14 +14,36 @@ namespace Fenralor.Utils {
         /// Starts the routine under the given context; the name only describes it.
         /// </summary>
         public Coroutine StartCoroutine(IEnumerator routine, object context, string name) {
-            List<Coroutine> coroutines;
-            if (!contexts.TryGetValue(context, out coroutines)) {
-                coroutines = new List<Coroutine>();
-                contexts.Add(context, coroutines);
+            var ended = false;
+            Coroutine coroutine = null;
+            coroutine = runner.StartCoroutine(Track(routine, () => {
+                ended = true;
+                Forget(context, coroutine);
+            }));
+            if (!ended) {
+                List<Coroutine> coroutines;
+                if (!contexts.TryGetValue(context, out coroutines)) {
+                    coroutines = new List<Coroutine>();
+                    contexts.Add(context, coroutines);
+                }
+                coroutines.Add(coroutine);
             }
-            var coroutine = runner.StartCoroutine(routine);
-            coroutines.Add(coroutine);
             return coroutine;
+        }
+
+        private static IEnumerator Track(IEnumerator routine, System.Action onEnded) {
+            yield return routine;
+            onEnded();
+        }
+
+        /// <summary>
+        /// Drops a coroutine that has ended from its context, and the context once it runs none.
+        /// </summary>
+        private void Forget(object context, Coroutine coroutine) {
+            List<Coroutine> coroutines;
+            if (contexts.TryGetValue(context, out coroutines) && coroutines.Remove(coroutine) && coroutines.Count == 0) {
+                contexts.Remove(context);
+            }
         }
 
         /// <summary>
