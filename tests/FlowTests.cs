@@ -34,6 +34,7 @@ namespace Fenralor.Tests {
             World.FramesWhile(() => stack.IsTransitioning);
             Assert.All(visuals, v => Assert.True(v == null));
             Assert.Equal(new[] { "inactive Built", "action Deactivate", "action Destroy" }, World.Calls.Skip(4));
+            Assert.NotEqual(World.State("", Service).Name, World.State("", Service).Name);
         }
 
         [Fact]

@@ -68,7 +68,7 @@ namespace Fenralor.Utils.Flow {
         /// Falls back to the Unity instance ID when no state name is serialized, so every state
         /// still has a name that differs from the others.
         /// </summary>
-        public string Name { get { return (stateName != null) ? stateName : GetInstanceID().ToString(); } }
+        public string Name { get { return !string.IsNullOrEmpty(stateName) ? stateName : GetInstanceID().ToString(); } }
 
         /// <summary>
         /// Depth offset added to the cameras of the instantiated visual prefabs.
