@@ -155,19 +155,19 @@ namespace Fenralor.Utils.Flow {
                         transitionables.Add(behaviour as ITransitionable, prefab);
                     }
                 }
-                var visuals = instance.GetComponentsInChildren<Camera>();
-                var ldc = default(Camera);
-                for (int vi = 0; vi < visuals.Length; vi++) {
-                    visuals[vi].depth += Depth + i;
+                var cameras = instance.GetComponentsInChildren<Camera>();
+                var lowestDepthCamera = default(Camera);
+                for (int ci = 0; ci < cameras.Length; ci++) {
+                    cameras[ci].depth += Depth + i;
                     // Tracks the camera with the lowest resulting depth, and only for the last
                     // prefab.
-                    if (ldc == null || visuals[vi].depth <= ldc.depth) ldc = visuals[vi];
+                    if (lowestDepthCamera == null || cameras[ci].depth <= lowestDepthCamera.depth) lowestDepthCamera = cameras[ci];
                 }
-                if (isLast && ldc != null) {
+                if (isLast && lowestDepthCamera != null) {
                     // Fader and wiper are added only when missing, so a prefab that already
                     // carries them keeps its own setup.
-                    if (ldc.gameObject.GetComponent<CameraFader>() == null) ldc.gameObject.AddComponent<CameraFader>().FadeType = CameraFader.Type.GUI;
-                    if (ldc.gameObject.GetComponent<CameraWiper>() == null) ldc.gameObject.AddComponent<CameraWiper>();
+                    if (lowestDepthCamera.gameObject.GetComponent<CameraFader>() == null) lowestDepthCamera.gameObject.AddComponent<CameraFader>().FadeType = CameraFader.Type.GUI;
+                    if (lowestDepthCamera.gameObject.GetComponent<CameraWiper>() == null) lowestDepthCamera.gameObject.AddComponent<CameraWiper>();
                 }
 
                 i++;
