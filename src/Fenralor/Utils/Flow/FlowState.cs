@@ -312,8 +312,7 @@ namespace Fenralor.Utils.Flow {
                 transitions.Add(t.Key.ExecuteIntro(coroutineService)); 
             }
 
-            var routine = ITransitionableUtils.TransitionBundleRoutine(handle, transitions); 
-            return routine;
+            return ITransitionableUtils.TransitionBundleRoutine(handle, transitions);
         }
         public IEnumerator GetIntroRoutine(ITransitionHandle handle) {
             return GetIntroRoutine(handle, null);
@@ -333,8 +332,7 @@ namespace Fenralor.Utils.Flow {
                 transitions.Add(t.Key.ExecuteOutro(coroutineService)); 
             }
 
-            var routine = ITransitionableUtils.TransitionBundleRoutine(handle, transitions); 
-            return routine;
+            return ITransitionableUtils.TransitionBundleRoutine(handle, transitions);
         }
         public IEnumerator GetOutroRoutine(ITransitionHandle handle) {
             return GetOutroRoutine(handle, null);
