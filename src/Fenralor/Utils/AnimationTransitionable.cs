@@ -40,8 +40,8 @@ namespace Fenralor.Utils {
             }
             else {
                 // With no outro clip set, the intro clip is played backwards instead.
-                var outro = string.IsNullOrEmpty(outroAnimation);
-                yield return PlayAnimation(handle, (outro ? introAnimation : outroAnimation), outro);
+                var reverse = string.IsNullOrEmpty(outroAnimation);
+                yield return PlayAnimation(handle, (reverse ? introAnimation : outroAnimation), reverse);
             }
         }
 
