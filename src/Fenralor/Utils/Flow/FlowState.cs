@@ -7,7 +7,7 @@ namespace Fenralor.Utils.Flow {
     /// A base class for flow states, implementing generic behaviours such as visual instantiation,
     /// instantiation of flow actions and enabling of flow state transitionables.
     /// </summary>
-    [Nodes.Classification("FLOW")]
+    [Nodes.Classification(Constants.FLOW_CLASSIFICATION)]
     public class FlowState : FlowInteractiveState, Services.IRunnableServiceRequestor, ITransitionable {
         /// <summary>
         /// List of prefabs used to instantiate the visual states.

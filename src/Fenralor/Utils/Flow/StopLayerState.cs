@@ -1,7 +1,7 @@
 using System.Collections;
 
 namespace Fenralor.Utils.Flow {
-    [Nodes.Classification("FLOW")]
+    [Nodes.Classification(Constants.FLOW_CLASSIFICATION)]
     public class StopLayerState : FlowInteractiveState {
         public string Name { get { return "CLOSE"; } }
 
