@@ -82,7 +82,7 @@ public class CameraWiper : MonoBehaviour
 
         // Height over width, so on a 16:9 landscape screen it is 0.5625 and half the texture
         // height spans 0.28125.
-        float aspectRatio = ((float)Screen.height / (float)Screen.width);
+        float aspectRatio = (float)Screen.height / Screen.width;
 
         mat.SetPass(0);
         GL.PushMatrix();
